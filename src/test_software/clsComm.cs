@@ -617,9 +617,8 @@ namespace test_software
                 } while ((Dif.TotalMilliseconds < Timeout) && (Response.IndexOf(StringToWait) == -1));
             }
 
-            // Only the seconds and milliseconds parts are used, so any time of a minute or more is
-            // not counted.
-            ret.Elapsed = Dif.Milliseconds + (Dif.Seconds * 1000);
+            // The whole idle time in milliseconds, so a wait of a minute or more reads as such.
+            ret.Elapsed = Convert.ToInt32(Dif.TotalMilliseconds);
             if (jx > 0) ret.Response = new string(Buffer, 0, jx); else ret.Response = "";
             // Filtering removes CR, LF and 0x04 from what was gathered in the loop. Bytes picked
             // up below are added afterwards and are not filtered.

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Timers;
 using System.Threading;
 using System.Linq;
+using VBStrings = Microsoft.VisualBasic.Strings;
 
 namespace test_software
 {
@@ -102,7 +103,7 @@ namespace test_software
                                 if (Device.Exposure > 0)
                                     command += Device.Exposure.ToString("00000");
 
-                                if (!Global.SendCommand(ref commPort, command, ref strResponse, VBStrings.Right(Global.GetEORF(), 1), 1500, true)) {
+                                if (!Global.SendCommand(ref commPort, command, ref strResponse, VBStrings.Right(Global.GetEORFBySN(Device.SN), 1), 1500, true)) {
                                     ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
                                     commPort.ClosePort();
                                     return;
@@ -121,7 +122,7 @@ namespace test_software
                                     // reply is not checked, so a failed selection only shows up as
                                     // a failed capture command.
                                     Global.SendCommand(ref commPort, "BUSGET" + Device.BusDevices[i].SN, ref strResponse, Device.BusDevices[i].EORF, 300, false);
-                                    if (!Global.SendCommand(ref commPort, command, ref strResponse, VBStrings.Right(Global.GetEORF(), 1), 1500, true)) {
+                                    if (!Global.SendCommand(ref commPort, command, ref strResponse, VBStrings.Right(Global.GetEORFBySN(Device.BusDevices[i].SN), 1), 1500, true)) {
                                         ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.BusDevices[i].SN);
                                         commPort.ClosePort();
                                         return;
@@ -184,7 +185,7 @@ namespace test_software
 
                         // Envía comando de captura dark
                         if (commPort.SendCommand(command)) {
-                            CommResponse = commPort.ReceiveData(1500, 0, VBStrings.Right(Global.GetEORF(), 1), true);
+                            CommResponse = commPort.ReceiveData(1500, 0, VBStrings.Right(Global.GetEORFBySN(Device.SN), 1), true);
                             // A non-short-circuit | is used, so both flags are read in every case.
                             if (CommResponse.Elapsed >= 1500 | CommResponse.SyntaxError) {
                                 ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
