@@ -116,10 +116,10 @@ namespace test_software
             // View menu: one item per show flag, then Check limits
             foreach (string Group in Families.Select(F => F.Group).Distinct())
             {
-                AddCheckItem(mnuView, Group, "Settings_Test_Show" + Group);
+                AddCheckItem(Group, "Settings_Test_Show" + Group);
             }
             mnuView.DropDownItems.Add(new ToolStripSeparator());
-            AddCheckItem(mnuView, "Check limits", "Settings_Test_CheckLimits");
+            AddCheckItem("Check limits", "Settings_Test_CheckLimits");
             foreach (Global.eLoggingMode Mode in Enum.GetValues(typeof(Global.eLoggingMode)))
             {
                 mnuLoggingMode.DropDownItems.Add(new ToolStripMenuItem(Mode.ToString(), null, mnuLoggingMode_Click) { Tag = Mode });
@@ -149,12 +149,12 @@ namespace test_software
             grdLimits.Columns.Add(Col);
         }
 
-        private void AddCheckItem(ToolStripMenuItem Menu, string Text, string Flag)
+        private void AddCheckItem(string Text, string Flag)
         {
             ToolStripMenuItem Item = new ToolStripMenuItem(Text, null, mnuViewFlag_Click);
             Item.Tag = Flag;
             Item.CheckOnClick = true;
-            Menu.DropDownItems.Add(Item);
+            mnuView.DropDownItems.Add(Item);
         }
 
         private void frmMain_Load(object sender, EventArgs e)
