@@ -214,6 +214,7 @@ namespace test_software
             UpdateColumns();
             CIE1931.ClearPoints();
             CIE1976.ClearPoints();
+            ShowCounters("");
         }
 
         private void AddDeviceRows(Global.sDevice Dev)
@@ -262,7 +263,6 @@ namespace test_software
                 Item.Checked = ((Global.eLoggingFormat)Item.Tag == Global.Settings_Logging_OuputFormat);
             }
             mnuDarkCal.Enabled = Global.isAnySpectrometerInProject();
-            ShowCounters("");
         }
 
         private static bool isShown(string Group)
