@@ -723,8 +723,12 @@ namespace test_software
             }
             int[] Column_IndexesCSV = Enumerable.Repeat(-1, Column_Indexes.Count).ToArray();
             CSV.FindStructure(ref Column_Indexes, Divider, ref Column_IndexesCSV, ref GridIndices);
-            string TestRow = Global.CSV_Data_Plain.Skip(TitlesIndex + 1).FirstOrDefault(L => L.Trim().Length > 0) ?? "";
-            CSV.FindColumnsOrder(this, ref grdLimits, ref Column_Indexes, TestRow, Divider, ref Column_IndexesCSV);
+            // Columns are matched by type only in a file without titles; those the titles lack stay unassigned
+            if (Column_IndexesCSV.All(I => I == -1))
+            {
+                string TestRow = Global.CSV_Data_Plain.Skip(TitlesIndex + 1).FirstOrDefault(L => L.Trim().Length > 0) ?? "";
+                CSV.FindColumnsOrder(this, ref grdLimits, ref Column_Indexes, TestRow, Divider, ref Column_IndexesCSV);
+            }
             int RowStart = CSV.FindFirstRowOfInterest(ref grdLimits, ref Column_Indexes, Divider, ref Column_IndexesCSV);
 
             using (frmImportCSV frmI = new frmImportCSV(FileName, nColumns, Divider, TitlesRow, Column_Names, Column_Indexes, Column_IndexesCSV, RowStart))

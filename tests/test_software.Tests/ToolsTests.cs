@@ -33,20 +33,22 @@ namespace test_software.Tests
                 string File_ = Path.Combine(Global.AppData, "limits.csv");
                 File.WriteAllLines(File_, new[] {
                     "Exported limits,2026",
-                    "Designator,Board,Red low,Red high,Green low,Green high,Blue low,Blue high,x low,x high,y low,y high",
-                    "D1,1,10,200,0,255,0,255,0.30,0.40,0.31,0.41",
-                    "D2,2,20,210,5,250,0,255,0.32,0.42,0.33,0.43" });
+                    "Designator,Red low,Red high,Green low,Green high,Blue low,Blue high,y low,y high",
+                    "D1,10,200,0,255,0,255,0.31,0.41",
+                    "D2,20,210,5,250,0,255,0.33,0.43" });
+                Global.sLimit Before = Global.ProjectDevices[0].Limits[0];
                 int RowStart = -1;
+                // The file lacks Board and the x limits: those stay unassigned and keep their values
                 Helpers.WithDialogs(() => Helpers.Call(Main, "ImportCSV", File_), F =>
                 {
                     RowStart = Helpers.Field<ComboBox>(F, "lstRowStart").SelectedIndex;
                     Helpers.Click(F, "btnOK_Click");
-                });
+                }, Helpers.Answer(DialogResult.Yes));
                 Assert.Equal(2, RowStart);
                 Assert.Equal(',', Global.CSV_Data_Divider);
                 Global.sLimit First = Global.ProjectDevices[0].Limits[0], Second = Global.ProjectDevices[0].Limits[1];
-                Assert.Equal(new object[] { "D1", 1, 10, 200, 0.30, 0.41 }, new object[] { First.Name, First.Board, First.Red.Low, First.Red.High, First.x.Low, First.y.High });
-                Assert.Equal(new object[] { "D2", 2, 5, 0.42 }, new object[] { Second.Name, Second.Board, Second.Green.Low, Second.x.High });
+                Assert.Equal(new object[] { "D1", Before.Board, 10, 200, Before.x.Low, Before.x.High, 0.31, 0.41 }, new object[] { First.Name, First.Board, First.Red.Low, First.Red.High, First.x.Low, First.x.High, First.y.Low, First.y.High });
+                Assert.Equal(new object[] { "D2", 5, 0.43 }, new object[] { Second.Name, Second.Green.Low, Second.y.High });
                 Assert.Equal("D2", Helpers.Field<DataGridView>(Main, "grdLimits")["colFiber", 1].Value);
                 Main.Close();
             }
