@@ -261,6 +261,7 @@ namespace test_software
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMain_FormClosing);
             this.Load += new System.EventHandler(this.frmMain_Load);
+            this.Shown += new System.EventHandler(this.frmMain_Shown);
             this.mnuMain.ResumeLayout(false);
             this.mnuMain.PerformLayout();
             this.toolMain.ResumeLayout(false);

@@ -161,8 +161,19 @@ namespace test_software
         {
             BuildGrid();
             UpdateMenus();
-            PlaceChart(CIE1931, Global.Environment_CIE1931Win_x, Global.Environment_CIE1931Win_y, Global.Environment_CIE1931Win_Shown);
-            PlaceChart(CIE1976, Global.Environment_CIE1976Win_x, Global.Environment_CIE1976Win_y, Global.Environment_CIE1976Win_Shown);
+        }
+
+        /// <summary>
+        /// The chart windows are shown once the window's own loop runs, so that they take input:
+        /// on Mono, Shown comes before ShowDialog's loop disables the windows already shown.
+        /// </summary>
+        private void frmMain_Shown(object sender, EventArgs e)
+        {
+            BeginInvoke(new Action(() =>
+            {
+                PlaceChart(CIE1931, Global.Environment_CIE1931Win_x, Global.Environment_CIE1931Win_y, Global.Environment_CIE1931Win_Shown);
+                PlaceChart(CIE1976, Global.Environment_CIE1976Win_x, Global.Environment_CIE1976Win_y, Global.Environment_CIE1976Win_Shown);
+            }));
         }
 
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)

@@ -21,6 +21,8 @@ namespace test_software.Tests
             Global.AppData = Path.Combine(Path.GetTempPath(), "test_software_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Global.AppData, "projects"));
             Global.isWindows = false;
+            // As a new settings.ini: no chart window is shown with the main window
+            Global.Environment_CIE1931Win_Shown = Global.Environment_CIE1976Win_Shown = false;
             Global.DecimalFormatDot = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ".";
             Global.ProjectPath = Path.Combine(Global.AppData, "projects", "Test");
             Global.ProjectDevices.Clear();

@@ -165,10 +165,31 @@ namespace test_software.Tests
                 Assert.Equal(20, Chart1976.MarkersCount);
                 Assert.Equal("A20F01 02", Chart1931.GetMarker(1).Name);
                 Assert.Equal(0.5496f, Chart1976.GetMarker(1).Y);
+                Helpers.Field<frmCIE1931>(Main, "CIE1931").Location = new Point(123, 87);
                 Main.Close();
             }
             Assert.True(Global.Environment_CIE1931Win_Shown);
             Assert.False(Global.Environment_CIE1976Win_Shown);
+            // Opened again as frmMenu opens it, the window is back at its place and takes input
+            using (frmMain Again = new frmMain())
+            {
+                frmCIE1931 Chart = Helpers.Field<frmCIE1931>(Again, "CIE1931");
+                bool[] Shown = null;
+                Point Place = Point.Empty;
+                Timer Watch = new Timer { Interval = 500 };
+                Watch.Tick += (s, e) =>
+                {
+                    Watch.Stop();
+                    // Mono's own record of whether the window takes input
+                    Shown = new[] { Chart.Visible, (bool)Type.GetType("System.Windows.Forms.XplatUI, System.Windows.Forms").GetMethod("IsEnabled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { Chart.Handle }) };
+                    Place = Chart.Location;
+                    Again.Close();
+                };
+                Watch.Start();
+                Again.ShowDialog();
+                Assert.Equal(new[] { true, true }, Shown);
+                Assert.Equal(new Point(123, 87), Place);
+            }
         }
     }
 }
