@@ -43,6 +43,25 @@ namespace test_software.Tests
             return Dev;
         }
 
+        /// <summary>
+        /// Opens frmMain on a project of the given devices, found on their ports as opening a
+        /// project does, checking limits and showing only the families named by flag.
+        /// </summary>
+        public static frmMain OpenMain(string[] Flags, params Global.sDevice[] Devices)
+        {
+            NewAppData();
+            Global.ProjectDevices.AddRange(Devices);
+            Assert.True(Global.UpdatePorts(null, ref Global.ProjectDevices));
+            Global.Settings_Test_CheckLimits = true;
+            foreach (string Group in new[] { "RGB", "HS", "Int", "xy", "XYZ", "upvp", "CCT", "WL", "WLPeak", "AbsInt" })
+            {
+                typeof(Global).GetField("Settings_Test_Show" + Group).SetValue(null, Flags.Contains(Group));
+            }
+            frmMain Main = new frmMain();
+            Main.Show();
+            return Main;
+        }
+
         public static object Call(object Obj, string Name, params object[] Args)
         {
             return Obj.GetType().GetMethod(Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Obj, Args);

@@ -8,20 +8,10 @@ namespace test_software.Tests
 {
     public class MainTests
     {
-        private static frmMain OpenMain()
-        {
-            Helpers.NewAppData();
-            Global.ProjectDevices.Add(Helpers.Device("A20F01", "Altelix 20-F", 2));
-            Global.Settings_Test_CheckLimits = true;
-            frmMain Main = new frmMain();
-            Main.Show();
-            return Main;
-        }
-
         [Fact]
         public void GridEditReachesTheLimitAndABadNumberIsReverted()
         {
-            using (frmMain Main = OpenMain())
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy" }, Helpers.Device("A20F01", "Altelix 20-F", 2)))
             {
                 DataGridView Grid = Helpers.Field<DataGridView>(Main, "grdLimits");
                 Assert.Equal(2, Grid.Rows.Count);
@@ -43,7 +33,7 @@ namespace test_software.Tests
         [Fact]
         public void ClosingKeepsTheWindowPlaceInTheSettings()
         {
-            using (frmMain Main = OpenMain())
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy" }, Helpers.Device("A20F01", "Altelix 20-F", 2)))
             {
                 Main.SetBounds(40, 50, 700, 400);
                 Main.Close();

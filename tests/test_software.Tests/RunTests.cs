@@ -12,25 +12,6 @@ namespace test_software.Tests
     /// </summary>
     public class RunTests
     {
-        /// <summary>
-        /// Opens frmMain on a project of the given devices, found on their ports as opening a
-        /// project does, checking limits and showing only the families named by flag.
-        /// </summary>
-        internal static frmMain OpenProject(string[] Flags, params Global.sDevice[] Devices)
-        {
-            Helpers.NewAppData();
-            Global.ProjectDevices.AddRange(Devices);
-            Assert.True(Global.UpdatePorts(null, ref Global.ProjectDevices));
-            Global.Settings_Test_CheckLimits = true;
-            foreach (string Group in new[] { "RGB", "HS", "Int", "xy", "XYZ", "upvp", "CCT", "WL", "WLPeak", "AbsInt" })
-            {
-                typeof(Global).GetField("Settings_Test_Show" + Group).SetValue(null, Flags.Contains(Group));
-            }
-            frmMain Main = new frmMain();
-            Main.Show();
-            return Main;
-        }
-
         internal static Global.sDevice BusChain()
         {
             Global.sDevice Primary = Helpers.Device("B10F01", "Altelix 10-F", 10);
@@ -55,7 +36,7 @@ namespace test_software.Tests
             Global.sLimit Limit = Dev.Limits[1];
             Limit.x.High = 0.2;
             Dev.Limits[1] = Limit;
-            using (frmMain Main = OpenProject(new[] { "xy", "HS" }, Dev))
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy", "HS" }, Dev))
             {
                 DataGridView Grid = Helpers.Field<DataGridView>(Main, "grdLimits");
                 Assert.False(Run(Main));
@@ -83,7 +64,7 @@ namespace test_software.Tests
         [Fact]
         public void BusDevicesAreReadOnTheirOwnAddress()
         {
-            using (frmMain Main = OpenProject(new[] { "xy" }, BusChain()))
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy" }, BusChain()))
             {
                 DataGridView Grid = Helpers.Field<DataGridView>(Main, "grdLimits");
                 Assert.True(Run(Main));
@@ -99,7 +80,7 @@ namespace test_software.Tests
         [Fact]
         public void SpectrometerAbsoluteIntensityComesFromItsHead()
         {
-            using (frmMain Main = OpenProject(new[] { "AbsInt" }, Helpers.Device("S201A", "Altelix 01-S2", 1)))
+            using (frmMain Main = Helpers.OpenMain(new[] { "AbsInt" }, Helpers.Device("S201A", "Altelix 01-S2", 1)))
             {
                 Assert.True(Run(Main));
                 Assert.Equal(1500.0, Helpers.Field<DataGridView>(Main, "grdLimits")["colAbsInt", 0].Value);
@@ -114,7 +95,7 @@ namespace test_software.Tests
             Global.sLimit Limit = Dev.Limits[1];
             Limit.y.Low = 0.75;
             Dev.Limits[1] = Limit;
-            using (frmMain Main = OpenProject(new[] { "xy" }, Dev))
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy" }, Dev))
             {
                 Global.Settings_Logging_Mode = Global.eLoggingMode.FAIL;
                 Global.Settings_Logging_OuputFormat = Global.eLoggingFormat.CSV;
@@ -137,7 +118,7 @@ namespace test_software.Tests
         [Fact]
         public void DeviceThatDoesNotAnswerStopsTheRun()
         {
-            using (frmMain Main = OpenProject(new[] { "xy" }, Helpers.Device("A20F01", "Altelix 20-F", 20)))
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy" }, Helpers.Device("A20F01", "Altelix 20-F", 20)))
             {
                 Global.sDevice Mute = Helpers.Device("MUTE01", "Altelix 20-F", 20, "/dev/ttyUSB4");
                 Global.ProjectDevices.Insert(0, Mute);
@@ -153,7 +134,7 @@ namespace test_software.Tests
         [Fact]
         public void ChartsHoldOneMarkerPerFibreAfterTwoRuns()
         {
-            using (frmMain Main = OpenProject(new[] { "xy", "upvp" }, Helpers.Device("A20F01", "Altelix 20-F", 20)))
+            using (frmMain Main = Helpers.OpenMain(new[] { "xy", "upvp" }, Helpers.Device("A20F01", "Altelix 20-F", 20)))
             {
                 Helpers.Click(Main, "mnuCIE1931_Click");
                 Assert.True(Helpers.Field<frmCIE1931>(Main, "CIE1931").Visible);

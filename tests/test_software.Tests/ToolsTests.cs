@@ -11,24 +11,10 @@ namespace test_software.Tests
 {
     public class ToolsTests
     {
-        private static frmMain OpenMain(int nFib, params string[] Flags)
-        {
-            Helpers.NewAppData();
-            Global.ProjectDevices.Add(Helpers.Device("A20F01", "Altelix 20-F", nFib));
-            Global.Settings_Test_CheckLimits = true;
-            foreach (string Group in new[] { "HS", "Int", "xy", "RGB" })
-            {
-                typeof(Global).GetField("Settings_Test_Show" + Group).SetValue(null, Flags.Contains(Group));
-            }
-            frmMain Main = new frmMain();
-            Main.Show();
-            return Main;
-        }
-
         [Fact]
         public void CsvLimitsAreImportedAfterTheirTitlesRow()
         {
-            using (frmMain Main = OpenMain(2, "RGB", "xy"))
+            using (frmMain Main = Helpers.OpenMain(new[] { "RGB", "xy" }, Helpers.Device("A20F01", "Altelix 20-F", 2)))
             {
                 string File_ = Path.Combine(Global.AppData, "limits.csv");
                 File.WriteAllLines(File_, new[] {
@@ -57,7 +43,7 @@ namespace test_software.Tests
         [Fact]
         public void SetCellsWritesEachSelectedColumnAndRefusesAValueOutOfRange()
         {
-            using (frmMain Main = OpenMain(3, "RGB"))
+            using (frmMain Main = Helpers.OpenMain(new[] { "RGB" }, Helpers.Device("A20F01", "Altelix 20-F", 3)))
             {
                 DataGridView Grid = Helpers.Field<DataGridView>(Main, "grdLimits");
                 Grid.ClearSelection();
@@ -86,7 +72,7 @@ namespace test_software.Tests
         [Fact]
         public void PrinterPortSettingsAreKeptWithTheProject()
         {
-            using (frmMain Main = OpenMain(1))
+            using (frmMain Main = Helpers.OpenMain(new string[0], Helpers.Device("A20F01", "Altelix 20-F", 1)))
             {
                 Helpers.WithDialogs(() => Helpers.Click(Main, "mnuPrinterPort_Click"), F =>
                 {
@@ -110,7 +96,7 @@ namespace test_software.Tests
         [Fact]
         public void DarkCalibrationOfSpectrometerAndBusChainAndOfAMissingDevice()
         {
-            using (frmMain Main = RunTests.OpenProject(new string[0], Helpers.Device("S201A", "Altelix 01-S2", 1), RunTests.BusChain()))
+            using (frmMain Main = Helpers.OpenMain(new string[0], Helpers.Device("S201A", "Altelix 01-S2", 1), RunTests.BusChain()))
             {
                 Assert.True(Helpers.Field<ToolStripMenuItem>(Main, "mnuDarkCal").Enabled);
                 foreach (bool WithMissing in new[] { false, true })
