@@ -20,6 +20,7 @@ namespace FlatListLib
         private Color Options_TextColorOver = Color.White;
         private Color Options_TextColorSelected = Color.White;
         private Font Options_Font = new Font("Microsoft Sans Serif", 8.25F);
+        private bool Options_FontIsOwn = true;
         private Cursor Options_Cursor = Cursors.Hand;
         private int Options_SelectedIndex = -1;
 
@@ -70,9 +71,11 @@ namespace FlatListLib
 
         private float GetTextHeight(string TextToMeasure)
         {
-            Graphics g = this.CreateGraphics();
-            SizeF size = g.MeasureString(TextToMeasure, Options_Font);
-            return size.Height;
+            using (Graphics g = this.CreateGraphics())
+            {
+                SizeF size = g.MeasureString(TextToMeasure, Options_Font);
+                return size.Height;
+            }
         }
         private string GetUnusedControlName(string prefix)
         {
@@ -109,13 +112,13 @@ namespace FlatListLib
             Options_Controls[index].BackColor = Options_BackgroundColor;
             Options_Controls[index].ForeColor = Options_TextColor;
             Options_Controls[index].Cursor = Options_Cursor;
+            Options_Controls[index].Font = Options_Font;
             float textHeight = GetTextHeight(OptionText);
             int vPadding = (int)Math.Floor((Options_Height - textHeight)/2f);
 
             Options_Controls[index].Padding = new Padding(3, 0, 0, 0);
             Options_Controls[index].MouseEnter += new EventHandler(lblOption_MouseEnter);
             Options_Controls[index].MouseLeave += new EventHandler(lblOption_MouseLeave);
-            Options_Controls[index].Click += new EventHandler(lblOption_MouseClick);
             Options_Controls[index].DoubleClick += new EventHandler(lblOption_MouseDoubleClick);
             Options_Controls[index].Click += new EventHandler(lblOption_Click);
 
@@ -141,13 +144,14 @@ namespace FlatListLib
                 }
             }
             //Remove control from list
+            Options_Controls[Index].Dispose();
             Options_Controls.RemoveAt(Index);
             //Reset locations
             if (Options_Controls.Count() > 0)
             {
                 for (int i = 0; i < Options_Controls.Count(); i++)
                 {
-                    Options_Controls[i].Location = new Point(0, (i * Options_Height) + 1);
+                    Options_Controls[i].Location = new Point(0, i * Options_Height);
                 }
             }
             //Set selected item index if affected
@@ -177,6 +181,7 @@ namespace FlatListLib
             for (int i = Options_Controls.Count() - 1; i >= 0; i--)
             {
                 this.Controls.Remove(Options_Controls[i]);
+                Options_Controls[i].Dispose();
             }
             //Remove control from list
             Options_Controls.Clear();
@@ -332,6 +337,7 @@ namespace FlatListLib
             set
             {
                 Options_Font = value;
+                Options_FontIsOwn = false;
                 for (int i = 0; i < Options_Controls.Count(); i++)
                 {
                     Label ctl = Options_Controls[i];
@@ -481,6 +487,11 @@ namespace FlatListLib
             set
             {
                 Options_Height = value;
+                for (int i = 0; i < Options_Controls.Count(); i++)
+                {
+                    Options_Controls[i].SetBounds(0, i * Options_Height, this.ClientRectangle.Width, Options_Height);
+                }
+                if (Options_Controls.Count() > 0) this.Height = Options_Height * Options_Controls.Count();
                 this.Invalidate();
             }
             get
@@ -506,7 +517,8 @@ namespace FlatListLib
         }
         protected override void Dispose(bool disposing)
         {
-            Options_Font.Dispose();
+            //A font set by the caller stays the caller's
+            if (disposing && Options_FontIsOwn) Options_Font.Dispose();
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -13,10 +13,11 @@ namespace RoundedContainerLib
 
         public RoundedContainerCtl()
         {
+            InitializeComponent();
         }
         protected override void OnPaint(PaintEventArgs e)
         {
-            Graphics g = this.CreateGraphics();
+            Graphics g = e.Graphics;
             Brush br = new System.Drawing.SolidBrush(vFrontColor);
             // Create two rectangles in background where there no rounded regions are.
             // The 1st rectangle is vertical. It is the height of the panel and the width of the panel - (border radius * 2).
@@ -35,7 +36,6 @@ namespace RoundedContainerLib
 
             // Dispose of Brush
             br.Dispose();
-            g.Dispose();
 
             //Call base paint to paint any child controls
             base.OnPaint(e);
@@ -73,6 +73,7 @@ namespace RoundedContainerLib
         }
         private void RedrawBitmap()
         {
+            this.Invalidate();
         }
 
         protected override void Dispose(bool disposing)

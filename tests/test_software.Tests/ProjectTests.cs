@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace test_software.Tests
@@ -18,7 +21,7 @@ namespace test_software.Tests
             BusDev.Role = Global.eDeviceRole.DAISY_CHAINED;
             Dev.BusDevices.Add(BusDev);
             Global.sLimit Limit = Dev.Limits[1];
-            Limit.Name = "LED \"2\"";
+            Limit.Name = "LED \"2\" 5€ ł";
             Limit.Red.High = 200;
             Limit.x.Low = 0.25;
             Limit.Enabled = false;
@@ -51,11 +54,40 @@ namespace test_software.Tests
             Assert.Equal("A20F01", Dev.SN);
             Assert.Equal("\r\n\u0004", Dev.EORF);
             Assert.Equal(20, Dev.Limits.Count);
-            Assert.Equal("LED \"2\"", Dev.Limits[1].Name);
+            Assert.Equal("LED \"2\" 5€ ł", Dev.Limits[1].Name);
             Assert.Equal(200, Dev.Limits[1].Red.High);
             Assert.Equal(0.25, Dev.Limits[1].x.Low);
             Assert.False(Dev.Limits[1].Enabled);
             Assert.Equal("BUS001", Assert.Single(Dev.BusDevices).SN);
+        }
+
+        [Fact]
+        public void MenuListKeepsItsFontAndClicksOnceAndItsFrameDrawsToABitmap()
+        {
+            SaveLineA();
+            Font Shared = new Font(FontFamily.GenericSansSerif, 14f);
+            int Clicks = 0;
+            using (frmMenu Menu = new frmMenu())
+            {
+                FlatListLib.FlatListCtl List = Helpers.Field<FlatListLib.FlatListCtl>(Menu, "lstProjects");
+                List.OptionsFont = Shared;
+                List.Click += (s, e) => Clicks++;
+                Helpers.Click(Menu, "lblOption_Open_Click");
+                Label Option = (Label)List.GetActiveControl();
+                Assert.Equal(Shared, Option.Font);
+                Clicks = 0;
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Option, new object[] { EventArgs.Empty });
+                Assert.Equal(1, Clicks);
+
+                RoundedContainerLib.RoundedContainerCtl Frame = Helpers.Field<RoundedContainerLib.RoundedContainerCtl>(Menu, "frameOpenProject");
+                using (Bitmap Picture = new Bitmap(Frame.Width, Frame.Height))
+                {
+                    Frame.DrawToBitmap(Picture, new Rectangle(Point.Empty, Frame.Size));
+                    Assert.Equal(Frame.FrontColor.ToArgb(), Picture.GetPixel(3, Frame.Height / 2).ToArgb());
+                }
+            }
+            // The caller's font outlives the list
+            Assert.True(Shared.GetHeight() > 0);
         }
 
         [Fact]
