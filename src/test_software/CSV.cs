@@ -211,7 +211,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colRed" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -223,7 +226,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colGreen" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -235,7 +241,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colBlue" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -247,7 +256,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colHue" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -259,11 +271,14 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colSat" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
-                            else if (test[c].Contains("cie") || test[c].Contains("x"))
+                            else if (test[c].Contains("x"))
                             {
                                 found_ext = false;
                                 if (GridIndices.Contains("colx"))
@@ -293,11 +308,14 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colcieX" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
-                            else if (test[c].Contains("cie") || test[c].Contains("y"))
+                            else if (test[c].Contains("y") && !test[c].Contains("intensity"))
                             {
                                 found_ext = false;
                                 if (GridIndices.Contains("coly"))
@@ -320,11 +338,14 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colcieY" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
-                            else if (test[c].Contains("cie") || test[c].Contains("z"))
+                            else if (test[c].Contains("z"))
                             {
                                 if (GridIndices.Contains("colcieZ"))
                                 {
@@ -332,7 +353,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colcieZ" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -344,7 +368,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colWavelength" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -356,7 +383,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colCCT" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -368,7 +398,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colCCTdeltauv" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }
@@ -384,6 +417,7 @@ namespace test_software
                                         {
                                             Column_IndexCSV[index] = c;
                                             found_ext = true;
+                                            break;
                                         }
                                     }
                                 }
@@ -394,7 +428,10 @@ namespace test_software
                                     {
                                         index = Column_Indexes.IndexOf((Int32)GridIndices["colAbsInt" + ExtArr[k]]);
                                         if (index != -1 && test[c].Contains(txtArr[k]) && (Column_IndexCSV[index] == -1))
+                                        {
                                             Column_IndexCSV[index] = c;
+                                            break;
+                                        }
                                     }
                                 }
                             }

@@ -94,6 +94,7 @@ namespace test_software
             if (result == DialogResult.Cancel)
             {
                 // Save option not chosen
+                saveFileDialog.Dispose();
                 return;
             }
             // The folder is stored before saving, so it is remembered even when the save fails.
@@ -106,6 +107,7 @@ namespace test_software
             {
                 MessageBox.Show(this, "Unable to save bitmap!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
+            saveFileDialog.Dispose();
         }
 
         private void mnuCIE_ZoomOut_Click(object sender, EventArgs e)

@@ -78,6 +78,7 @@ namespace test_software
             dlgSave.Filter = "Bitmap picture (*.bmp)|*.bmp|PNG (Portable Network Graphics) picture|*.png|JPEG picture (*.jpg)|*.jpg";
             if (dlgSave.ShowDialog(this) == System.Windows.Forms.DialogResult.Cancel)
             {
+                dlgSave.Dispose();
                 return;
             }
             // The folder is remembered before saving, so it is kept even when the save fails.
@@ -91,6 +92,7 @@ namespace test_software
             {
                 MessageBox.Show(this, "Unable to save bitmap!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
+            dlgSave.Dispose();
         }
 
         private void mnuCIE_ZoomOut_Click(object sender, EventArgs e)

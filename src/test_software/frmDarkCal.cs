@@ -43,8 +43,8 @@ namespace test_software
 
         /// <summary>
         /// Runs one top-level device and its bus chain on a port of its own. Every failure is added
-        /// to ErrorList and never thrown. ErrorList is the same list for all threads and is not
-        /// locked.
+        /// to ErrorList and never thrown. ErrorList is the same list for all threads, so each
+        /// addition locks it.
         /// </summary>
         private void DarkCalibration_Thread(Global.sDevice Device, List<string> SerialsToTest, ref List<string> ErrorList)
         {
@@ -89,7 +89,7 @@ namespace test_software
                                 command += Device.Exposure.ToString("00000");
 
                             if (!Global.SendCommand(ref commPort, command, ref strResponse, "OK" + Device.EORF, 3000, true)) {
-                                ErrorList.Add("Timeout detected while expecting response from the Spectrometer with SN: " + Device.SN);
+                                lock (ErrorList) ErrorList.Add("Timeout detected while expecting response from the Spectrometer with SN: " + Device.SN);
                                 commPort.ClosePort();
                                 return;
                             }
@@ -104,7 +104,7 @@ namespace test_software
                                     command += Device.Exposure.ToString("00000");
 
                                 if (!Global.SendCommand(ref commPort, command, ref strResponse, VBStrings.Right(Global.GetEORFBySN(Device.SN), 1), 1500, true)) {
-                                    ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
+                                    lock (ErrorList) ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
                                     commPort.ClosePort();
                                     return;
                                 }
@@ -123,7 +123,7 @@ namespace test_software
                                     // a failed capture command.
                                     Global.SendCommand(ref commPort, "BUSGET" + Device.BusDevices[i].SN, ref strResponse, Device.BusDevices[i].EORF, 300, false);
                                     if (!Global.SendCommand(ref commPort, command, ref strResponse, VBStrings.Right(Global.GetEORFBySN(Device.BusDevices[i].SN), 1), 1500, true)) {
-                                        ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.BusDevices[i].SN);
+                                        lock (ErrorList) ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.BusDevices[i].SN);
                                         commPort.ClosePort();
                                         return;
                                     }
@@ -171,12 +171,12 @@ namespace test_software
                         }
                         // Hubo error, pasó el tiempo de timeout
                         if (Pending.Count > 0) {
-                            ErrorList.Add("Timeout detected in Bus Capture: " + string.Join(",", (from x in Pending
+                            lock (ErrorList) ErrorList.Add("Timeout detected in Bus Capture: " + string.Join(",", (from x in Pending
                                             select x.ToString()).ToArray()));
                             commPort.ClosePort();
                             return;
                         }
-                    } else {
+                    } else if (SerialsToTest.Contains(Device.SN)) {
                         // DISPOSITIVO SENCILLO, sin enlaces
 
                         string command = "CAPTUREDARK";
@@ -188,7 +188,7 @@ namespace test_software
                             CommResponse = commPort.ReceiveData(1500, 0, VBStrings.Right(Global.GetEORFBySN(Device.SN), 1), true);
                             // A non-short-circuit | is used, so both flags are read in every case.
                             if (CommResponse.Elapsed >= 1500 | CommResponse.SyntaxError) {
-                                ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
+                                lock (ErrorList) ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
                             } else {
                                 // Comando recibido correctamente
                                 if (!CommResponse.Response.Contains("OK")) {
@@ -196,21 +196,22 @@ namespace test_software
                                     // no "OK", this waits up to 120 s for the capture to finish.
                                     CommResponse = commPort.ReceiveData(120000, 0, "OK\r\n\u0004", true);
                                     if (CommResponse.Elapsed >= 120000 | CommResponse.SyntaxError) {
-                                        ErrorList.Add("Timeout detected while expecting response from the Spectrometer with SN: " + Device.SN);
+                                        lock (ErrorList) ErrorList.Add("Timeout detected while expecting response from the Spectrometer with SN: " + Device.SN);
                                     }
                                 }
                             }
                         } else {
-                            ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
+                            lock (ErrorList) ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
                         }
                     }
 
                     commPort.ClosePort();
                 } else {
-                    ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
+                    lock (ErrorList) ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
                 }
             } catch {
-                ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
+                lock (ErrorList) ErrorList.Add("Unable to start the Dark Calibration on device with SN: " + Device.SN);
+                commPort.ClosePort();
             }
         }
 

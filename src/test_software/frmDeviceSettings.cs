@@ -13,7 +13,8 @@ namespace test_software
 		private System.ComponentModel.IContainer components;
 		/// <summary>
 		/// These entries match lstSatellites by index, in the order of the GETFACTOR reply lines.
-		/// -1 marks a satellite whose exposure could not be parsed and disables its trackbar.
+		/// -1 marks a satellite whose exposure could not be parsed, or lies outside the trackbar's
+		/// range, and disables its trackbar.
 		/// </summary>
 		private List<int> ExposuresList = new List<int>();
 		/// <summary>
@@ -102,8 +103,9 @@ namespace test_software
 					{
 						string[] SatellitesData = SatellitesList[x].Split(' ');
 
-						// Field 1 holds the exposure. A value that does not parse becomes -1.
-						if (!Int32.TryParse(SatellitesData[1], out iExp))
+						// Field 1 holds the exposure. A value that does not parse, or that the
+						// trackbar cannot show, becomes -1.
+						if (!Int32.TryParse(SatellitesData[1], out iExp) || iExp < trackExposure.Minimum || iExp > trackExposure.Maximum)
 						{
 							iExp = -1;
 						}
@@ -142,14 +144,16 @@ namespace test_software
 				if (!Global.SendCommand(ref comm, "GETFACTOR", ref sResult, gDevice.EORF, 100, true))
 				{
 					MessageBox.Show(this, "Unable to get the Exposure factor of device with SN:" + gDevice.SN, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					if (gDevice.Role == Global.eDeviceRole.DAISY_CHAINED) Global.SendCommand(ref comm, "BUSFREE", ref sResult, gDevice.EORF, 100, true);
 					comm.ClosePort();
 					DialogResult = DialogResult.Cancel;
 					return;
 				}
 
-				iExp = 1;
-				Int32.TryParse(sResult, out iExp);
-				// trackExposure accepts only 1 to 15, so the reply must fall in that range.
+				// trackExposure accepts only 1 to 15; a reply that is not a number in that range
+				// leaves 1.
+				if (!Int32.TryParse(sResult, out iExp) || iExp < trackExposure.Minimum || iExp > trackExposure.Maximum)
+					iExp = 1;
 				trackExposure.Value = iExp;
 				lblExposure.Text = iExp.ToString("00");
 
@@ -164,9 +168,10 @@ namespace test_software
 				{
 
 					trackAverages.Enabled = true;
-					iExp = 1;
-					Int32.TryParse(sResult, out iExp);
-					// trackAverages accepts only 1 to 20.
+					// trackAverages accepts only 1 to 20; a reply that is not a number in that
+					// range leaves 1.
+					if (!Int32.TryParse(sResult, out iExp) || iExp < trackAverages.Minimum || iExp > trackAverages.Maximum)
+						iExp = 1;
 					trackAverages.Value = iExp;
 					lblAverages.Text = iExp.ToString("00");
 
@@ -277,6 +282,7 @@ namespace test_software
 				if (!Global.SendCommand(ref comm, "SETFACTOR" + trackExposure.Value.ToString("00"), ref sResult, gDevice.EORF, 500, true))
 				{
 					MessageBox.Show(this, "Unable to set the Exposure factor of device with SN:" + gDevice.SN, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					if (gDevice.Role == Global.eDeviceRole.DAISY_CHAINED) Global.SendCommand(ref comm, "BUSFREE", ref sResult, gDevice.EORF, 100, true);
 					comm.ClosePort();
 					DialogResult = DialogResult.Cancel;
 					return;
@@ -290,6 +296,7 @@ namespace test_software
 					if (!Global.SendCommand(ref comm, "SETAVERAGES" + trackAverages.Value.ToString("00"), ref sResult, gDevice.EORF, 500, true))
 					{
 						MessageBox.Show(this, "Unable to set the Averaging factor of device with SN:" + gDevice.SN, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						if (gDevice.Role == Global.eDeviceRole.DAISY_CHAINED) Global.SendCommand(ref comm, "BUSFREE", ref sResult, gDevice.EORF, 100, true);
 						comm.ClosePort();
 						DialogResult = DialogResult.Cancel;
 						return;

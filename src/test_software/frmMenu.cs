@@ -238,10 +238,10 @@ namespace test_software
             // choice on import does.
             newProject.Path = Global.GetAlternateDirectoryName(Path.GetFullPath(Path.Combine(Global.AppData, "projects", alphaName)));
 
-            if (chkTemplate.Checked == false)
+            if (chkTemplate.Checked == false || lstNewProject_Templates.SelectedIndex == -1)
             {
-                // Without a template, the project starts from initialised state and an empty
-                // device list.
+                // Without a template (none asked for, or none to copy from), the project starts
+                // from initialised state and an empty device list.
                 Global.Project_Initialize();
                 Global.ProjectDevices.Clear();
             }
@@ -251,7 +251,7 @@ namespace test_software
                 // pointed at the new folder, so the following save writes the copied content there
                 // and leaves the template folder as it was.
                 Global.ProjectPath = AvailableProjectsList[lstNewProject_Templates.SelectedIndex].Path;
-                Global.Project_Load(this);
+                if (!Global.Project_Load(this)) return;
                 Global.ProjectPath = newProject.Path;
             }
 
@@ -538,9 +538,9 @@ namespace test_software
             newProject.Description = "";
             newProject.Path = destPath;
 
-            // The imported project is listed only if its name and description can be read.
-            // Otherwise the folder stays on disk but is not shown.
-            if (Global.Project_GetNameAndDescription(this, destPath, ref newProject.Name, ref newProject.Description))
+            // The imported project is listed only if its name and description can be read, and
+            // only once. Otherwise the folder stays on disk but is not shown.
+            if (Global.Project_GetNameAndDescription(this, destPath, ref newProject.Name, ref newProject.Description) && !AvailableProjectsList.Exists(P => P.Path == destPath))
             {
                 lstProjects.AddOption(newProject.Name);
                 AvailableProjectsList.Add(newProject);

@@ -94,6 +94,8 @@ namespace test_software
             lstStopBits.Items.Add(1);
             lstStopBits.Items.Add(1.5);
             lstStopBits.Items.Add(2);
+            // 1 stop bit (index 0) stays selected when StopBits is not in the list.
+            lstStopBits.SelectedIndex = 0;
             for (j = 0; j < lstStopBits.Items.Count; j++)
             {
                 if (Convert.ToDouble(lstStopBits.Items[j]) == StopBits)

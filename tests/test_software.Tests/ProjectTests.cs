@@ -91,6 +91,25 @@ namespace test_software.Tests
         }
 
         [Fact]
+        public void NewProjectIsCreatedWhenTheTemplateBoxIsTickedWithNoProjectToCopy()
+        {
+            Helpers.NewAppData();
+            using (frmMenu Menu = new frmMenu())
+            {
+                Helpers.Click(Menu, "lblOption_New_Click");
+                Helpers.Field<TextBox>(Menu, "txtNewProjectName").Text = "Line B";
+                Helpers.Field<TextBox>(Menu, "txtNewProjectDescription").Text = "Back panel";
+                Helpers.Field<CheckBox>(Menu, "chkTemplate").Checked = true;
+                // Device setup, then the main window
+                var Dialogs = Helpers.WithDialogs(() => Helpers.Click(Menu, "btnNewProjectOk_Click"), Helpers.Answer(DialogResult.Cancel), F => F.Close());
+                Assert.Equal("Line B", Dialogs[1].TrimEnd(' ', ':'));
+            }
+            string Name = "", Description = "";
+            Assert.True(Global.Project_GetNameAndDescription(null, Path.Combine(Global.AppData, "projects", "LineB"), ref Name, ref Description));
+            Assert.Equal("Back panel", Description);
+        }
+
+        [Fact]
         public void LegacyProjectOpens()
         {
             Helpers.NewAppData();

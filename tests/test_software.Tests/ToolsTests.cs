@@ -41,6 +41,20 @@ namespace test_software.Tests
         }
 
         [Fact]
+        public void CsvCieAndIntensityTitlesGoToTheirOwnColumns()
+        {
+            using (frmMain Main = Helpers.OpenMain(new[] { "Int", "xy", "XYZ" }, Helpers.Device("A20F01", "Altelix 20-F", 1)))
+            {
+                string File_ = Path.Combine(Global.AppData, "cie.csv");
+                File.WriteAllLines(File_, new[] { "Designator,CIE x low,CIE y low,CIE Z high,Intensity low", "D1,0.1,0.2,50,7" });
+                Helpers.WithDialogs(() => Helpers.Call(Main, "ImportCSV", File_), F => Helpers.Click(F, "btnOK_Click"), Helpers.Answer(DialogResult.Yes));
+                Global.sLimit Limit = Global.ProjectDevices[0].Limits[0];
+                Assert.Equal(new object[] { 0.1, 0.2, 50.0, 7 }, new object[] { Limit.x.Low, Limit.y.Low, Limit.Z.High, Limit.Intensity.Low });
+                Main.Close();
+            }
+        }
+
+        [Fact]
         public void SetCellsWritesEachSelectedColumnAndRefusesAValueOutOfRange()
         {
             using (frmMain Main = Helpers.OpenMain(new[] { "RGB" }, Helpers.Device("A20F01", "Altelix 20-F", 3)))
@@ -74,6 +88,10 @@ namespace test_software.Tests
         {
             using (frmMain Main = Helpers.OpenMain(new string[0], Helpers.Device("A20F01", "Altelix 20-F", 1)))
             {
+                // A stop-bits value that did not load leaves the dialog at 1 stop bit
+                Global.Settings_Printing_PortStopBits = 0;
+                Helpers.WithDialogs(() => Helpers.Click(Main, "mnuPrinterPort_Click"), F => Helpers.Click(F, "btnOk_Click"));
+                Assert.Equal(1f, Global.Settings_Printing_PortStopBits);
                 Helpers.WithDialogs(() => Helpers.Click(Main, "mnuPrinterPort_Click"), F =>
                 {
                     Helpers.Field<ComboBox>(F, "lstBaudRate").SelectedItem = 19200;
