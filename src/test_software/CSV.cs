@@ -152,10 +152,13 @@ namespace test_software
             string[] ExtArr = { "LimitLow", "LimitHigh", "" };
             string[] txtArr = { "low", "high", "" };
 
-            // Only the first row in which no cell parses as a number is treated as the header row.
+            // Only the first row holding the divider in which no cell parses as a number is treated
+            // as the header row.
             // The loop stops after that row, so later header-like rows are never read.
             for (int i = 0; i < Global.CSV_Data_Plain.Count; i++)
             {
+                // A line without the divider, such as a caption, is not a titles row
+                if (!Global.CSV_Data_Plain[i].Contains(TestColDiv)) continue;
                 string[] test = CSV.SplitCSVLine(Global.CSV_Data_Plain[i], TestColDiv);
 
                 bool isTitles = true;
@@ -449,7 +452,8 @@ namespace test_software
 
         /// <summary>
         /// Splits one line on delimiter, treating text between a pair of matching ' or " characters
-        /// as a single cell. The quote characters themselves are removed and each part is trimmed.
+        /// that opens a cell as a single cell; a quote character inside a cell is ordinary text.
+        /// The opening and closing quote characters are removed and each part is trimmed.
         /// Example: a,"b,c", gives ["a", "b,c", ""]. An empty input gives an empty array.
         /// </summary>
         public static string[] SplitCSVLine(string input, char delimiter)
@@ -475,8 +479,8 @@ namespace test_software
                         continue;
                     }
 
-                    // if we find a delimiter, reset state...
-                    if (delims.Contains<char>(input[i]))
+                    // if we find a delimiter at the start of a cell, reset state...
+                    if (delims.Contains<char>(input[i]) && part.Trim().Length == 0)
                     {
                         state = true;
                         state_val = input[i];
@@ -601,8 +605,8 @@ namespace test_software
         public static Int32 FindFirstRowOfInterest(ref DataGridView dataGrid, ref List<Int32> Column_Indexes, char ColDiv, ref int[] Column_IndexCSV)
         {
             // Returns the index of the first row in which every mapped file column has a cell
-            // whose type agrees with its grid column, or -1 if no row does. Rows without the
-            // delimiter are skipped.
+            // whose type agrees with its grid column (a text column takes any cell), or -1 if no
+            // row does. Rows without the delimiter are skipped.
             Int32 firstRow = -1;
             double dummyVal;
             string[] arr;
@@ -631,7 +635,8 @@ namespace test_software
                             if (indexOf != -1)
                             {
                                 bool r = double.TryParse(Global.FormatDecimal(arr[j]), out dummyVal);
-                                if (dataGrid.Columns[Column_Indexes[indexOf]].ValueType == typeof(System.String) && (r == false))
+                                // A text column, such as the fibre name, takes numbers too ("01")
+                                if (dataGrid.Columns[Column_Indexes[indexOf]].ValueType == typeof(System.String))
                                     foundCols++;
                                 else if (dataGrid.Columns[Column_Indexes[indexOf]].ValueType != typeof(System.String) && (r == true))
                                     foundCols++;

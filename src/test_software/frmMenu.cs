@@ -684,9 +684,14 @@ namespace test_software
             // Only the files directly inside the project folder are bundled. Subfolders are not
             // included.
             IEnumerable<String> files = Directory.EnumerateFiles(AvailableProjectsList[lstProjects.SelectedIndex].Path);
-            Global.ZIP_Create(openProject.FileName, files.ToArray<String>());
-
-            MessageBox.Show(this, "The project has been exported succesfully!", "Project successfully exported!", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            if (Global.ZIP_Create(openProject.FileName, files.ToArray<String>()))
+            {
+                MessageBox.Show(this, "The project has been exported succesfully!", "Project successfully exported!", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            else
+            {
+                MessageBox.Show(this, "Unable to export the project to <" + openProject.FileName + ">!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
             Cursor = Cursors.Default;
             KeyPreview = true;
             this.Enabled = true;

@@ -41,15 +41,15 @@ namespace test_software.Tests
         }
 
         [Fact]
-        public void CsvCieAndIntensityTitlesGoToTheirOwnColumns()
+        public void CsvTitlesAfterACaptionGoToTheirOwnColumns()
         {
             using (frmMain Main = Helpers.OpenMain(new[] { "Int", "xy", "XYZ" }, Helpers.Device("A20F01", "Altelix 20-F", 1)))
             {
                 string File_ = Path.Combine(Global.AppData, "cie.csv");
-                File.WriteAllLines(File_, new[] { "Designator,CIE x low,CIE y low,CIE Z high,Intensity low", "D1,0.1,0.2,50,7" });
+                File.WriteAllLines(File_, new[] { "Limits of board A", "Designator,u' low,v' low,CIE x low,CIE y low,CIE Z high,Intensity low", "07,0.3,0.4,0.1,0.2,50,7" });
                 Helpers.WithDialogs(() => Helpers.Call(Main, "ImportCSV", File_), F => Helpers.Click(F, "btnOK_Click"), Helpers.Answer(DialogResult.Yes));
                 Global.sLimit Limit = Global.ProjectDevices[0].Limits[0];
-                Assert.Equal(new object[] { 0.1, 0.2, 50.0, 7 }, new object[] { Limit.x.Low, Limit.y.Low, Limit.Z.High, Limit.Intensity.Low });
+                Assert.Equal(new object[] { "07", 0.1, 0.2, 50.0, 7 }, new object[] { Limit.Name, Limit.x.Low, Limit.y.Low, Limit.Z.High, Limit.Intensity.Low });
                 Main.Close();
             }
         }
