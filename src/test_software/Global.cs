@@ -541,7 +541,7 @@ namespace test_software
                             }
                             else if (GetParameter(data, 0) == "titrows")
                             {
-                                Section = 2;
+                                Section = 3;
                                 BinLimit = Convert.ToInt32(GetParameter(data, 1));
                             }
                             else
@@ -693,7 +693,7 @@ namespace test_software
                                 if (sdata.Length > 4)
                                 {
                                     isParent = (sdata[4] == "1");
-                                    ParentSN = sdata[5];
+                                    ParentSN = (sdata.Length > 5) ? sdata[5] : "";
                                     if (sdata.Length > 8)
                                     {
                                         int DeviceType = 0;
@@ -770,7 +770,7 @@ namespace test_software
                     int currentLimit = 0;
                     for (int i = 0; i < ProjectDevices.Count() && currentLimit < Bins.Count(); i++)
                     {
-                        for (int k = 0; k < ProjectDevices[i].Limits.Count(); k++)
+                        for (int k = 0; k < ProjectDevices[i].Limits.Count() && currentLimit < Bins.Count(); k++)
                         {
                             sLimit Limit = ProjectDevices[i].Limits[k];
                             Limit.Name = Bins[currentLimit++];
@@ -780,7 +780,7 @@ namespace test_software
                         {
                             for (int j = 0; j < ProjectDevices[i].BusDevices.Count() && currentLimit < Bins.Count(); j++)
                             {
-                                for (int k = 0; k < ProjectDevices[i].BusDevices[j].Limits.Count(); k++)
+                                for (int k = 0; k < ProjectDevices[i].BusDevices[j].Limits.Count() && currentLimit < Bins.Count(); k++)
                                 {
                                     sLimit Limit = ProjectDevices[i].BusDevices[j].Limits[k];
                                     Limit.Name = Bins[currentLimit++];
@@ -1534,7 +1534,7 @@ namespace test_software
                                     LoadedLimit.Y.Low = 0; LoadedLimit.Y.High = 0; LoadedLimit.Y.Enabled = false;
                                     LoadedLimit.Z.Low = 0; LoadedLimit.Z.High = 0; LoadedLimit.Z.Enabled = false;
                                     LoadedLimit.Bin = "";
-                                    foreach (Match match in Regex.Matches(StrReg, "[a-zA-Z_-]+=[^;]*"))
+                                    foreach (Match match in Regex.Matches(StrReg, "[a-zA-Z_-]+=(\"([^\"\\\\]|\\\\.)*\"|[^;]*)"))
                                     {
                                         int Idx = match.Groups[0].Value.IndexOf('=');
                                         string Param = match.Groups[0].Value.Substring(0, Idx);
@@ -1716,6 +1716,10 @@ namespace test_software
                                         else if (Param == "Exposure")
                                         {
                                             int.TryParse(FormatDecimal(Val), out LoadedLimit.Exposure);
+                                        }
+                                        else if (Param == "Bin")
+                                        {
+                                            LoadedLimit.Bin = Val;
                                         }
                                     }
                                     Device.Limits.Add(LoadedLimit);
@@ -2636,9 +2640,10 @@ namespace test_software
         }
         public static bool ZIP_Create(string ZIPFilePath, string[] FilesToCompress)
         {
+            ICSharpCode.SharpZipLib.Zip.ZipOutputStream OutStream = null;
             try
             {
-                ICSharpCode.SharpZipLib.Zip.ZipOutputStream OutStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(ZIPFilePath));
+                OutStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(ZIPFilePath));
 
                 OutStream.SetLevel(9);
                 for (int i = 0; i < FilesToCompress.Length; i++)
@@ -2652,6 +2657,10 @@ namespace test_software
             }
             catch (Exception)
             {
+                if (OutStream != null)
+                {
+                    OutStream.Dispose();
+                }
                 return false;
             }
 
@@ -2706,7 +2715,7 @@ namespace test_software
                                     continue;
                                 }
                                 Stream zipStream = zf.GetInputStream(item);
-                                using (FileStream outstream = File.OpenWrite(outputPath))
+                                using (FileStream outstream = File.Create(outputPath))
                                 {
                                     zipStream.CopyTo(outstream);
                                 }
@@ -3228,11 +3237,15 @@ namespace test_software
                                             Dev.PortName = PortName;
                                             Dev.BaudRate = Comm.Baudrate;
                                             Dev.EORF = EORF;
-                                            // Remove from Not Found list
-                                            int idx = DevNotFound.IndexOf(Dev.SN);
-                                            if (idx != -1)
+                                            // Remove from Not Found list, which the threads of all ports share
+                                            int idx;
+                                            lock (DevNotFound)
                                             {
-                                                DevNotFound.RemoveAt(idx);
+                                                idx = DevNotFound.IndexOf(Dev.SN);
+                                                if (idx != -1)
+                                                {
+                                                    DevNotFound.RemoveAt(idx);
+                                                }
                                             }
                                             // Get exposure factor
                                             if (Dev.isLegend)
@@ -3246,14 +3259,17 @@ namespace test_software
                                                         if (ExpVals[i].Trim().Length >= 2)
                                                         {
                                                             int tInt;
-                                                            if (!int.TryParse(ExpVals[i].Split(' ')[1], out tInt))
+                                                            if (!int.TryParse(ExpVals[i].Split(' ').ElementAtOrDefault(1), out tInt))
                                                             {
                                                                 tInt = -1;
                                                             }
                                                             ExpValsI.Add(tInt);
                                                         }
                                                     }
-                                                    Dev.Exposure = ExpValsI.Max();
+                                                    if (ExpValsI.Count > 0)
+                                                    {
+                                                        Dev.Exposure = ExpValsI.Max();
+                                                    }
                                                 }
                                             }
                                             else if (SendCommand(ref Comm, "GETFACTOR", ref fact, Dev.EORF, 80, true))
@@ -3292,9 +3308,9 @@ namespace test_software
                                                         clsComm.sCommResponse Resp2 = Comm.ReceiveData(Timeout, 0, "\u0004", false);
                                                         if (Resp2.Response.Length > 0)
                                                         {
-                                                            Resp.Response += Resp2.Response;
+                                                            Serial += Resp2.Response;
                                                         }
-                                                        if (Resp.Response.Contains("\r\n\u0004"))
+                                                        if (Serial.Contains("\r\n\u0004"))
                                                         {
                                                             EORF = "\r\n\u0004";
                                                         }
@@ -3306,10 +3322,13 @@ namespace test_software
                                                     //Found
                                                     Dev2.PortName = PortName;
                                                     Dev2.EORF = EORF;
-                                                    idx = DevNotFound.IndexOf(Dev2.SN);
-                                                    if (idx != -1)
+                                                    lock (DevNotFound)
                                                     {
-                                                        DevNotFound.RemoveAt(idx);
+                                                        idx = DevNotFound.IndexOf(Dev2.SN);
+                                                        if (idx != -1)
+                                                        {
+                                                            DevNotFound.RemoveAt(idx);
+                                                        }
                                                     }
                                                     // Get exposure factor
                                                     if (SendCommand(ref Comm, "GETFACTOR", ref fact, Dev2.EORF, 80, true))
@@ -3836,11 +3855,13 @@ namespace test_software
                             try
                             {
                                 var httpWebRequest = (HttpWebRequest)WebRequest.Create(new Uri(buffer));
-                                var httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                                if (httpWebResponse.StatusCode != HttpStatusCode.OK)
+                                using (var httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
                                 {
-                                    MessageBox.Show("An error was encountered while trying to open location <" + buffer + ">!" + Environment.NewLine + "Status: " + httpWebResponse.StatusCode.ToString() + httpWebResponse.StatusDescription, "Execution error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                                    return false;
+                                    if (httpWebResponse.StatusCode != HttpStatusCode.OK)
+                                    {
+                                        MessageBox.Show("An error was encountered while trying to open location <" + buffer + ">!" + Environment.NewLine + "Status: " + httpWebResponse.StatusCode.ToString() + httpWebResponse.StatusDescription, "Execution error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                                        return false;
+                                    }
                                 }
                             }
                             catch
@@ -3981,7 +4002,7 @@ namespace test_software
                 {
                     for (int j = 0; j < DeviceList[i].BusDevices.Count; j++)
                     {
-                        Result2 = HasFeature(DeviceList[i].BusDevices[j].Type, DeviceList[i].FwVersion, Feature);
+                        Result2 = HasFeature(DeviceList[i].BusDevices[j].Type, DeviceList[i].BusDevices[j].FwVersion, Feature);
                         if (Result2)
                         {
                             return Result2;
@@ -3999,7 +4020,7 @@ namespace test_software
                 Global.eDeviceType[] PWMTypes = new Global.eDeviceType[] { Global.eDeviceType.FUNCTIONAL, Global.eDeviceType.ICT, Global.eDeviceType.IR, Global.eDeviceType.RGB };
                 if (DeviceType == Global.eDeviceType.LOWLIGHT)
                 {
-                    if ((iFirmware >= 200) || (FirmwareVersion[1] == 'B'))
+                    if ((iFirmware >= 200) || (FirmwareVersion.Length > 1 && FirmwareVersion[1] == 'B'))
                     {
                         return true;
                     }
@@ -4085,7 +4106,7 @@ namespace test_software
                 }
                 if (DeviceType == Global.eDeviceType.FUNCTIONAL)
                 {
-                    if ((iFirmware >= 210) || (FirmwareVersion[1] == 'B'))
+                    if ((iFirmware >= 210) || (FirmwareVersion.Length > 1 && FirmwareVersion[1] == 'B'))
                     {
                         return true;
                     }
@@ -4099,7 +4120,7 @@ namespace test_software
             {
                 if (DeviceType == Global.eDeviceType.SPECTROMETER)
                 {
-                    if ((iFirmware >= 200) || (FirmwareVersion[1] == 'B'))
+                    if ((iFirmware >= 200) || (FirmwareVersion.Length > 1 && FirmwareVersion[1] == 'B'))
                     {
                         return true;
                     }
@@ -4135,7 +4156,7 @@ namespace test_software
             {
                 CMD = new string[] { "GETLUMINOUSFLUX", "GETLUMINANCE", "GETLUMINOUSINTENSITY", "GETILLUMINANCE" };
             }
-            int Idx = Array.IndexOf(STR, HeaderType.Substring(0, 2));
+            int Idx = Array.IndexOf(STR, (HeaderType.Length > 1) ? HeaderType.Substring(0, 2) : HeaderType);
             if (Idx == -1)
             {
                 return CMD[0];

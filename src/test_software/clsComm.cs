@@ -485,7 +485,7 @@ namespace test_software
 
             // This waits up to 400 ms for the driver to send all bytes. Data still queued after
             // that counts as a failure.
-            while (Dif.Milliseconds < 400 && ComPort.BytesToWrite > 0) // while timeout is lesser than "x"...
+            while (Dif.TotalMilliseconds < 400 && ComPort.BytesToWrite > 0) // while timeout is lesser than "x"...
             {
                 System.Windows.Forms.Application.DoEvents();
                 Dif = System.DateTime.Now - StopWatch;
@@ -538,7 +538,7 @@ namespace test_software
                     {
                         if (ComPort.BytesToRead > 0)
                         {
-                            tmp = ComPort.Read(Buffer, jx, ComPort.BytesToRead);
+                            tmp = ComPort.Read(Buffer, jx, Math.Min(ComPort.BytesToRead, Buffer.Length - jx));
                             if (tmp > 0)
                             {
                                 jx += tmp;

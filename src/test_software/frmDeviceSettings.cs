@@ -105,7 +105,7 @@ namespace test_software
 
 						// Field 1 holds the exposure. A value that does not parse, or that the
 						// trackbar cannot show, becomes -1.
-						if (!Int32.TryParse(SatellitesData[1], out iExp) || iExp < trackExposure.Minimum || iExp > trackExposure.Maximum)
+						if (!Int32.TryParse(SatellitesData.ElementAtOrDefault(1), out iExp) || iExp < trackExposure.Minimum || iExp > trackExposure.Maximum)
 						{
 							iExp = -1;
 						}

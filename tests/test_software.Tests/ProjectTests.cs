@@ -21,10 +21,11 @@ namespace test_software.Tests
             BusDev.Role = Global.eDeviceRole.DAISY_CHAINED;
             Dev.BusDevices.Add(BusDev);
             Global.sLimit Limit = Dev.Limits[1];
-            Limit.Name = "LED \"2\" 5€ ł";
+            Limit.Name = "LED \"2\"; 5€ ł";
             Limit.Red.High = 200;
             Limit.x.Low = 0.25;
             Limit.Enabled = false;
+            Limit.Bin = "B2";
             Dev.Limits[1] = Limit;
             Global.ProjectDevices.Add(Dev);
             Global.Settings_Test_ResultPass = 7;
@@ -54,10 +55,11 @@ namespace test_software.Tests
             Assert.Equal("A20F01", Dev.SN);
             Assert.Equal("\r\n\u0004", Dev.EORF);
             Assert.Equal(20, Dev.Limits.Count);
-            Assert.Equal("LED \"2\" 5€ ł", Dev.Limits[1].Name);
+            Assert.Equal("LED \"2\"; 5€ ł", Dev.Limits[1].Name);
             Assert.Equal(200, Dev.Limits[1].Red.High);
             Assert.Equal(0.25, Dev.Limits[1].x.Low);
             Assert.False(Dev.Limits[1].Enabled);
+            Assert.Equal("B2", Dev.Limits[1].Bin);
             Assert.Equal("BUS001", Assert.Single(Dev.BusDevices).SN);
         }
 
@@ -146,6 +148,16 @@ namespace test_software.Tests
             Global.ProjectDevices.Clear();
             Assert.True(Global.Project_Load(null));
             Assert.Equal("D2", Global.ProjectDevices[0].Limits[1].Name);
+
+            // The titles count at top level, fewer titles than fibres, a device line of five fields
+            Config = "titrows=1\r\nD1\r\n[LIST]\r\nname=LAlist\r\nparams=1\r\n2,3,L00002,V2.10,1\r\n[END]\r\n";
+            new Encryption.BELTALOREncryption().EncryptFile(ref Config, Path.Combine(Global.ProjectPath, "config.dat"));
+            File.WriteAllText(Path.Combine(Global.ProjectPath, "project.dat"), "prjname=Old line\r\n");
+            Global.ProjectDevices.Clear();
+            bool Loaded = false;
+            Helpers.WithDialogs(() => Loaded = Global.Project_Load(null), Helpers.Answer(DialogResult.OK));
+            Assert.True(Loaded);
+            Assert.Equal(new[] { "D1", "02" }, Assert.Single(Global.ProjectDevices).Limits.Select(L => L.Name));
         }
 
         [Fact]
@@ -164,6 +176,12 @@ namespace test_software.Tests
             Global.ProjectDevices.Clear();
             Assert.True(Global.Project_Load(null));
             Assert.Equal(200, Global.ProjectDevices[0].Limits[1].Red.High);
+
+            // Imported again over a longer file of the same name
+            byte[] Saved = File.ReadAllBytes(Path.Combine(Imported, "project.dat"));
+            File.WriteAllBytes(Path.Combine(Imported, "project.dat"), new byte[Saved.Length + 100]);
+            Assert.True(Global.ZIP_Uncompress(Zip, Imported));
+            Assert.Equal(Saved, File.ReadAllBytes(Path.Combine(Imported, "project.dat")));
         }
     }
 }

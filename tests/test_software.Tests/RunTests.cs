@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -84,6 +88,13 @@ namespace test_software.Tests
             {
                 Assert.True(Run(Main));
                 Assert.Equal(1500.0, Helpers.Field<DataGridView>(Main, "grdLimits")["colAbsInt", 0].Value);
+
+                // A head whose serial was not read (setup left without OK) fails the read, not the window
+                Global.sDevice Dev = Global.ProjectDevices[0];
+                Dev.OpticalAdapterSN = "";
+                Global.ProjectDevices[0] = Dev;
+                Assert.False(Run(Main));
+                Assert.True(Main.Enabled);
                 Main.Close();
             }
         }
@@ -112,6 +123,48 @@ namespace test_software.Tests
                 Assert.Equal(39, Lines.Length);
                 Assert.All(Lines, L => Assert.Contains("\"PASS\"", L));
                 Main.Close();
+            }
+        }
+
+        [Fact]
+        public void UrlLoggingCallsOneAddressPerValue()
+        {
+            TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
+            Free.Start();
+            int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+            Free.Stop();
+            List<string> Calls = new List<string>();
+            using (HttpListener Server = new HttpListener())
+            {
+                Server.Prefixes.Add("http://localhost:" + Port + "/");
+                Server.Start();
+                new System.Threading.Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext Call = Server.GetContext();
+                            lock (Calls) Calls.Add(Call.Request.Url.Query);
+                            byte[] Body = Encoding.ASCII.GetBytes("OK");
+                            Call.Response.OutputStream.Write(Body, 0, Body.Length);
+                            Call.Response.Close();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }) { IsBackground = true }.Start();
+                using (frmMain Main = Helpers.OpenMain(new[] { "xy" }, Helpers.Device("A20F01", "Altelix 20-F", 2)))
+                {
+                    Global.Settings_Logging_Mode = Global.eLoggingMode.ALL;
+                    Global.Settings_Logging_OuputFormat = Global.eLoggingFormat.URL;
+                    Global.Settings_Logging_RowTemplate = "http://localhost:" + Port + "/log?fibre=[FIBER]&value=[VALUE]";
+                    // Each call's connection is released, so more calls than the connection limit all go through
+                    Assert.Empty(Helpers.WithDialogs(() => Run(Main), Helpers.Answer(DialogResult.OK)));
+                    Assert.Equal(new[] { "?fibre=01&value=0.6512", "?fibre=01&value=0.3301", "?fibre=02&value=0.2105", "?fibre=02&value=0.7003" }, Calls);
+                    Main.Close();
+                }
             }
         }
 
