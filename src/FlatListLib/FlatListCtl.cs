@@ -222,25 +222,6 @@ namespace FlatListLib
                 vSender.BackColor = Options_BackgroundColor;
             }
         }
-        private void lblOption_MouseClick(object sender, EventArgs e)
-        {
-            Label vSender = sender as Label;
-            //Reset Last selected item
-            if (Options_SelectedIndex != -1)
-            {
-                Label vCtlLastSelect = Options_Controls[Options_SelectedIndex];
-                vCtlLastSelect.ForeColor = Options_TextColor;
-                vCtlLastSelect.BackColor = Options_BackgroundColor;
-            }
-            //Get current selected index
-            Options_SelectedIndex = GetSelectedIndexByObj(ref vSender);
-            //Set colors for new control
-            vSender.ForeColor = Options_TextColorSelected;
-            vSender.BackColor = Options_BackgroundColorSelected;
-
-            //Execute Event Code
-            base.OnClick(e);
-        }
         private void lblOption_MouseDoubleClick(object sender, EventArgs e)
         {
             Label vSender = sender as Label;
