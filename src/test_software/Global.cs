@@ -2986,16 +2986,16 @@ namespace test_software
                 NowDev.BaudRate = 0;
                 AvailableDevices.Add(NowDev);
             }
-            Thread[] ph = new Thread[AvailableDevices.Count()];
+            Thread[] threads = new Thread[AvailableDevices.Count()];
             for (int j = 0; j < Comm.PortsAvailable.Count; j++)
             {
                 int id = j;
-                ph[j] = new Thread(() => { DetectDevice(id); });
-                ph[j].Start();
+                threads[j] = new Thread(() => { DetectDevice(id); });
+                threads[j].Start();
             }
             for (i = 0; i < AvailableDevices.Count(); i++)
             {
-                ph[i].Join();
+                threads[i].Join();
             }
             //Remove empty devices
             for (i = AvailableDevices.Count() - 1; i >= 0; i--)
@@ -3149,19 +3149,19 @@ namespace test_software
             var Comm = new clsComm();
             Comm.UpdatePortsList();
             List<Global.sDevice> lDevices = ProjectDevices;
-            Thread[] ph = new Thread[Comm.PortsAvailable.Count()];
+            Thread[] threads = new Thread[Comm.PortsAvailable.Count()];
             for (int j = 0; j < Comm.PortsAvailable.Count; j++)
             {
                 string PortName = Comm.PortsAvailable[j].Name;
-                ph[j] = new Thread(() =>
+                threads[j] = new Thread(() =>
                 {
                     UpdatePorts_DetectDevice(PortName, ref lDevices, ref DevNotFound);
                 });
-                ph[j].Start();
+                threads[j].Start();
             }
             for (int j = 0; j < Comm.PortsAvailable.Count(); j++)
             {
-                ph[j].Join();
+                threads[j].Join();
             }
             ProjectDevices = lDevices;
 
