@@ -3905,7 +3905,6 @@ namespace test_software
                     (ctrl.GetType() == typeof(ListBox)) ||
                     (ctrl.GetType() == typeof(ToolStripComboBox)))
                 {
-                    Color DefaultColor = ctrl.BackColor;
                     if (ctrl.BackColor == SystemColors.Control)
                     {
                         ctrl.BackColor = SystemColors.Window;
@@ -3915,7 +3914,6 @@ namespace test_software
                     (ctrl.GetType() == typeof(System.Windows.Forms.StatusBar)) ||
                     (ctrl.GetType() == typeof(System.Windows.Forms.StatusBarPanel)))
                 {
-                    Color DefaultColor = ctrl.BackColor;
                     if (ctrl.BackColor == SystemColors.Control)
                     {
                         ctrl.BackColor = Color.FromArgb(240, 240, 240);
@@ -3923,7 +3921,6 @@ namespace test_software
                 }
                 else if (ctrl.GetType() == typeof(RoundedContainerCtl))
                 {
-                    Color DefaultColor = ctrl.BackColor;
                     if (ctrl.BackColor == SystemColors.Control)
                     {
                         ctrl.BackColor = Color.FromArgb(240, 240, 240);
@@ -3932,7 +3929,6 @@ namespace test_software
                 }
                 else if (ctrl.GetType() == typeof(Panel))
                 {
-                    Color DefaultColor = ctrl.BackColor;
                     if (ctrl.BackColor == SystemColors.Control)
                     {
                         ctrl.BackColor = Color.FromArgb(240, 240, 240);
@@ -3949,7 +3945,6 @@ namespace test_software
                 }
                 else if (ctrl.GetType() == typeof(GroupBox))
                 {
-                    Color DefaultColor = ctrl.BackColor;
                     if (ctrl.BackColor == SystemColors.Control)
                     {
                         ctrl.BackColor = Color.FromArgb(240, 240, 240);
