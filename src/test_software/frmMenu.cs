@@ -669,28 +669,28 @@ namespace test_software
         private void btnOpenProject_export_Click(object sender, EventArgs e)
         {
             if (lstProjects.SelectedIndex == -1) return;
-            SaveFileDialog openProject = new SaveFileDialog();
-            openProject.InitialDirectory = Global.GetLatestUsedDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
-            openProject.Filter = "Compressed file|*.zip";
-            openProject.Title = "Destination for project bundle";
-            openProject.FileName = AvailableProjectsList[lstProjects.SelectedIndex].Name + ".zip";
+            SaveFileDialog saveProject = new SaveFileDialog();
+            saveProject.InitialDirectory = Global.GetLatestUsedDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+            saveProject.Filter = "Compressed file|*.zip";
+            saveProject.Title = "Destination for project bundle";
+            saveProject.FileName = AvailableProjectsList[lstProjects.SelectedIndex].Name + ".zip";
 
-            if (openProject.ShowDialog(this) == DialogResult.Cancel) return;
+            if (saveProject.ShowDialog(this) == DialogResult.Cancel) return;
             // The chosen directory is remembered for the next export.
-            Global.LastPathUsed = Path.GetDirectoryName(openProject.FileName);
+            Global.LastPathUsed = Path.GetDirectoryName(saveProject.FileName);
             Cursor = Cursors.WaitCursor;
             KeyPreview = false;
             this.Enabled = false;
             // Only the files directly inside the project folder are bundled. Subfolders are not
             // included.
             IEnumerable<String> files = Directory.EnumerateFiles(AvailableProjectsList[lstProjects.SelectedIndex].Path);
-            if (Global.ZIP_Create(openProject.FileName, files.ToArray<String>()))
+            if (Global.ZIP_Create(saveProject.FileName, files.ToArray<String>()))
             {
                 MessageBox.Show(this, "The project has been exported succesfully!", "Project successfully exported!", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             else
             {
-                MessageBox.Show(this, "Unable to export the project to <" + openProject.FileName + ">!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, "Unable to export the project to <" + saveProject.FileName + ">!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             Cursor = Cursors.Default;
             KeyPreview = true;
