@@ -151,7 +151,6 @@ namespace test_software
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            Form owner = this.Owner;
             this.DialogResult = DialogResult.OK;
         }
 
