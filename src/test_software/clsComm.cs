@@ -516,7 +516,7 @@ namespace test_software
             TimeSpan Dif = System.DateTime.Now - StopWatch;
 
             Int32 tmp = 0;
-            Int32 jx = 0;
+            Int32 received = 0;
 
             String Response = "";
 
@@ -530,7 +530,7 @@ namespace test_software
                 StopWatch = System.DateTime.Now;
                 Dif = System.DateTime.Now - StopWatch;
 
-                while (Dif.TotalMilliseconds < Timeout && jx < LengthToWait)
+                while (Dif.TotalMilliseconds < Timeout && received < LengthToWait)
                 {
                     System.Windows.Forms.Application.DoEvents();
 
@@ -538,11 +538,11 @@ namespace test_software
                     {
                         if (ComPort.BytesToRead > 0)
                         {
-                            tmp = ComPort.Read(Buffer, jx, Math.Min(ComPort.BytesToRead, Buffer.Length - jx));
+                            tmp = ComPort.Read(Buffer, received, Math.Min(ComPort.BytesToRead, Buffer.Length - received));
                             if (tmp > 0)
                             {
-                                jx += tmp;
-                                Response = new string(Buffer, 0, jx);
+                                received += tmp;
+                                Response = new string(Buffer, 0, received);
 
                                 // Checks for Syntax Error and Errors
                                 if (Response.IndexOf("ERROR:") != -1 || Response.IndexOf("SYNTAX ERROR") != -1)
@@ -582,18 +582,18 @@ namespace test_software
                             // The buffer grows before reading so that all pending bytes fit. Under
                             // 500 pending bytes it grows by 512, otherwise by the pending count
                             // plus 10.
-                            if ((jx + ComPort.BytesToRead) >= Buffer.Length)
+                            if ((received + ComPort.BytesToRead) >= Buffer.Length)
                             { // We need more space for the buffer...
                                 if (ComPort.BytesToRead > 500)
                                     Array.Resize(ref Buffer, Buffer.Length + ComPort.BytesToRead + 10);
                                 else
                                     Array.Resize(ref Buffer, Buffer.Length + 512);
                             }
-                            tmp = ComPort.Read(Buffer, jx, ComPort.BytesToRead);
+                            tmp = ComPort.Read(Buffer, received, ComPort.BytesToRead);
                             if (tmp > 0)
                             {
-                                jx += tmp;
-                                Response = new string(Buffer, 0, jx);
+                                received += tmp;
+                                Response = new string(Buffer, 0, received);
 
                                 // Checks for Syntax Error and Errors
                                 if (Response.IndexOf("ERROR:") != -1 || Response.IndexOf("SYNTAX ERROR") != -1)
@@ -619,7 +619,7 @@ namespace test_software
 
             // The whole idle time in milliseconds, so a wait of a minute or more reads as such.
             ret.Elapsed = Convert.ToInt32(Dif.TotalMilliseconds);
-            if (jx > 0) ret.Response = new string(Buffer, 0, jx); else ret.Response = "";
+            if (received > 0) ret.Response = new string(Buffer, 0, received); else ret.Response = "";
             // Filtering removes CR, LF and 0x04 from what was gathered in the loop. Bytes picked
             // up below are added afterwards and are not filtered.
             if (FilterCRLF)
