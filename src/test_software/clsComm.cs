@@ -83,7 +83,7 @@ namespace test_software
                 }
                 else
                 {
-                    Int32 portNo = Convert.ToInt32(ParseNumeric(PortNames[i].ToString()));
+                    Int32 portNo = Convert.ToInt32(ParseNumeric(PortNames[i]));
                     tempPort.CName = "COM " + portNo.ToString();
                     tempPort.Name = PortNames[i];
                 }
@@ -221,7 +221,7 @@ namespace test_software
                         int avgTime = Math.Max(16, (TimesAverage.ContainsKey(BaudrateList[BaudratesIndex])) ? TimesAverage[BaudrateList[BaudratesIndex]] : 25);
                         // Example at 9600 baud: avgTime is max(16, 5) = 16, and the timeout is
                         // max(16, ceil(16 × 1.25)) = 20 ms.
-                        int timeout = Math.Max(16, Convert.ToInt32(Math.Ceiling((double)avgTime * Time1BChar)));
+                        int timeout = Math.Max(16, Convert.ToInt32(Math.Ceiling(avgTime * Time1BChar)));
                         Resp = ReceiveData(timeout, avgTime, "", false);
                         if (Resp.Response.Length > 0)
                         {
