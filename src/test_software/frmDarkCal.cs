@@ -139,8 +139,8 @@ namespace test_software
                         }
 
                         // Sabemos cúal es el tiempo máximo de espera para la captura será para el Slave
-                        DateTime timeout = DateTime.Now;
-                        TimeSpan timeElapsed = DateTime.Now - timeout;
+                        DateTime startTime = DateTime.Now;
+                        TimeSpan timeElapsed = DateTime.Now - startTime;
 
                         // BAJO LA BANDERA DE QUE ESTE TIEMPO DEBERÍA SER SUFICIENTE PARA PODER CAPTURAR TODOS
                         List<string> Pending = new List<string>(busDevicesSNlist);
@@ -166,7 +166,7 @@ namespace test_software
 
                             if (Pending.Count > 0) {
                                 Thread.Sleep(200);
-                                timeElapsed = DateTime.Now - timeout;
+                                timeElapsed = DateTime.Now - startTime;
                             }
                         }
                         // Hubo error, pasó el tiempo de timeout
