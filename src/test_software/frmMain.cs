@@ -670,16 +670,18 @@ namespace test_software
 
         private void mnuImportCSV_Click(object sender, EventArgs e)
         {
-            OpenFileDialog dlgOpenFile = new OpenFileDialog();
-            dlgOpenFile.InitialDirectory = Global.GetLatestUsedDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
-            dlgOpenFile.Title = "Import limits from CSV file";
-            dlgOpenFile.Filter = "CSV files (*.csv)|*.csv|Text files (*.txt)|*.txt|All files (*.*)|*.*";
-            if (dlgOpenFile.ShowDialog(this) == DialogResult.Cancel)
+            using (OpenFileDialog dlgOpenFile = new OpenFileDialog())
             {
-                return;
+                dlgOpenFile.InitialDirectory = Global.GetLatestUsedDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+                dlgOpenFile.Title = "Import limits from CSV file";
+                dlgOpenFile.Filter = "CSV files (*.csv)|*.csv|Text files (*.txt)|*.txt|All files (*.*)|*.*";
+                if (dlgOpenFile.ShowDialog(this) == DialogResult.Cancel)
+                {
+                    return;
+                }
+                Global.LastPathUsed = Path.GetDirectoryName(dlgOpenFile.FileName);
+                ImportCSV(dlgOpenFile.FileName);
             }
-            Global.LastPathUsed = Path.GetDirectoryName(dlgOpenFile.FileName);
-            ImportCSV(dlgOpenFile.FileName);
         }
 
         /// <summary>
